@@ -1,0 +1,20 @@
+/*
+ * Camera effect that passes each frame through the base material with an edge threshold set before
+ * every blit.
+ */
+using UnityEngine;
+
+[ExecuteInEditMode]
+[AddComponentMenu("Image Effects/Edge Detection (Color)")]
+public class EdgeDetectEffect : ImageEffectBase 
+{
+	public float threshold = 0.2f;
+			
+	// Called by camera to apply image effect
+	void OnRenderImage (RenderTexture source, RenderTexture destination)
+	{
+		// The threshold is squared before it is sent, so 0.2 becomes 0.04.
+		material.SetFloat("_Treshold", threshold*threshold);
+		Graphics.Blit (source, destination, material);
+	}
+}

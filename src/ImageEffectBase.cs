@@ -1,0 +1,47 @@
+/*
+ * Base for camera image effects. At start it disables itself when the device or the assigned
+ * shader cannot run effects. It builds its material from the shader on first use and destroys that
+ * material on disable, so the next use builds a new one.
+ */
+using UnityEngine;
+
+[RequireComponent (typeof(Camera))]
+[AddComponentMenu("")]
+public class ImageEffectBase : MonoBehaviour {
+
+	public Shader shader;
+	private Material m_Material;
+
+	protected virtual void Start ()
+	{
+		// Disable if we don't support image effects
+		if (!SystemInfo.supportsImageEffects) {
+			enabled = false;
+			return;
+		}
+		
+		// Disable the image effect if the shader can't
+		// run on the users graphics card
+		if (!shader || !shader.isSupported)
+			enabled = false;
+	}
+	
+	protected Material material {
+		get {
+			if (m_Material == null) {
+				m_Material = new Material(shader);
+				// Hidden and never saved, so it has to be destroyed by hand, which OnDisable does.
+				m_Material.hideFlags = HideFlags.HideAndDontSave;		
+			}
+			return m_Material;
+		}
+	}
+	
+	protected virtual void OnDisable() 
+	{
+		if( m_Material ) {
+			DestroyImmediate( m_Material );
+		}
+	}
+	
+}
