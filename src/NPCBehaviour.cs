@@ -537,8 +537,8 @@ public class NPCBehaviour : Food
 	{
 		get
 		{
-			// A corpse made edible reports Eat; otherwise Take.
-			return enable_to_eat ? InterractableType.Eat : InterractableType.Take;
+			// A corpse made edible reports Food; otherwise Enemy.
+			return enable_to_eat ? InterractableType.Food : InterractableType.Enemy;
 		}
 	}
 

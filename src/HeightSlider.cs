@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HeightSlider : MonoBehaviour
+{
+    public float Value;
+}

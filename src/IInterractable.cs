@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IInterractable
+{
+    MonoBehaviour GetMB();
+    InterractableType interractale_type { get; }
+}

@@ -1,0 +1,7 @@
+public enum InterractableType
+{
+    Food,
+    Enemy,
+    Ally,
+    Eat
+}

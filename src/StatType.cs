@@ -1,0 +1,9 @@
+public enum StatType
+{
+    health,
+    hunger,
+    water,
+    damage,
+    armor,
+    regenHp
+}

@@ -1,0 +1,10 @@
+public enum TaskAction
+{
+    Eat,
+    Kill,
+    Save,
+    KillThemAll,
+    Take,
+    Reach,
+    Bring
+}
