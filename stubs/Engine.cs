@@ -43,12 +43,13 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene, key and timer: a fresh start for the next run.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToArray()) MarkDestroyed(go);
+            foreach (var go in Roots()) DestroyNow(go);
             objects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); timedDestroy.Clear();
             scenes.Clear();
             pendingScene = null; fixedAccumulator = 0f; building = false; activeScene = "";
             QuitRequested = false;
             Time.Reset();
+            Physics.Reset();
             Input.Reset();
             CrossPlatformInputReset?.Invoke();
         }

@@ -122,6 +122,8 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
 
+        internal static void Reset() { touching.Clear(); }
+
         static Collider[] Live()
         {
             return Engine.FindActive(typeof(Collider)).Cast<Collider>().Where(c => c.enabled).ToArray();
