@@ -34,7 +34,7 @@ public class AllyController : MonoBehaviour
 		{
 			for (int i = 0; i < ids.Length; i++)
 			{
-				allies[i].AddToHerd();
+				allies[ids[i]].AddToHerd();
 			}
 		}
 		var childs = new List<Ally>();

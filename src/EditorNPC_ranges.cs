@@ -14,8 +14,10 @@ public class EditorNPC_ranges : MonoBehaviour {
 
 	void Update ()
 	{
-        
-    }
+		DrawAttack();
+		DrawCalmDown();
+		DrawBattleSerch();
+	}
 
 	private void DrawAttack()
 	{

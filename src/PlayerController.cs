@@ -278,6 +278,9 @@ public class PlayerController : MonoBehaviour
 		grabing = true;
 		GrabEnemy.anim.enabled = false;
 
+		if (OnGrab != null)
+			OnGrab (GrabEnemy);
+
 		} else {
 			if (GrabEnemy == null)
 				return;
@@ -298,6 +301,9 @@ public class PlayerController : MonoBehaviour
 			grabing = false;
 			attack_button.button.interactable = true;
 			attack_button.fill.enabled = false;
+
+			if (OnDrop != null)
+				OnDrop (GrabEnemy);
 		}
 	}
 
@@ -316,6 +322,9 @@ public class PlayerController : MonoBehaviour
 		GrabEnemy.TakeAbsolve ();
 		GrabEnemy.gameObject.transform.parent = null;
 		grabing = false;
+
+		if (OnDrop != null)
+			OnDrop (GrabEnemy);
 	}
 
 	public void Eat(){
@@ -328,6 +337,10 @@ public class PlayerController : MonoBehaviour
 
 		switch (food.TypeOfFood) {
 		case FoodType.WaterSingle:
+			food.Drink ();
+			food.GetComponent<water_barrel> ().Use ();
+			linked_ojects.Remove (food);
+
 			Sounder.Instance.Play (drink_snd.name);
 			break;
 

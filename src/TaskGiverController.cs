@@ -30,7 +30,7 @@ public class TaskGiverController : MonoBehaviour
 		BotController.Instance.OnDeath += (NPCBehaviour obj) =>
 		{
 
-			foreach (QuestControll quest in ActiveQuestsList)
+			foreach (QuestControll quest in ActiveQuestsList.ToList())
 			{
 				if (quest.CurrentQuest.action_req == TaskAction.Kill || quest.CurrentQuest.action_req == TaskAction.Save || quest.CurrentQuest.action_req == TaskAction.KillThemAll)
 					foreach (var key in obj.task_key)
@@ -52,7 +52,7 @@ public class TaskGiverController : MonoBehaviour
 
 		BotController.Instance.OnEated += (NPCBehaviour obj) =>
 		{
-			foreach (QuestControll quest in ActiveQuestsList)
+			foreach (QuestControll quest in ActiveQuestsList.ToList())
 			{
 				if (quest.CurrentQuest.action_req == TaskAction.Eat)
 				{
