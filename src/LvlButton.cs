@@ -12,7 +12,7 @@ public class LvlButton : MonoBehaviour
     {
         lvl = level;
         btn = GetComponent<Button>();
-        lvlText = GetComponentInChildren<Text>();
+        lvlText = GetComponentInChildren<Text>(true);
         name = lvl.ToString();
         lvlText.text = lvl.ToString();
         btn.onClick.AddListener(
