@@ -51,6 +51,7 @@ public class SpawnZone : MonoBehaviour
     {
         Vector3 point = GetRndSpawnPosition();
         GameObject o = pull.Pop(GetRndObject());
+        o.GetComponent<NPCBehaviour>().Init();
 
         o.transform.position = point;
         objects_spawned.Add(o);

@@ -148,9 +148,10 @@ namespace UnityEngine
                 return;
             }
             if (dt <= 0f) return;
+            float before = stateTime;
             stateTime += dt;
             foreach (var b in Behaviours(current)) b.OnStateUpdate(this, Info(current), 0);
-            if (current.length > 0f && stateTime >= current.length)
+            if (current.length > 0f && before < current.length && stateTime >= current.length)
             {
                 var ended = current;
                 if (ended.endEvent != null) SendMessage(ended.endEvent);
