@@ -40,6 +40,18 @@ sealed class Play : IDisposable
         return output.ToString();
     }
 
+    /// <summary>Opens mission N from the menu as a player does (seed HigestLevel=N to unlock it; 0 is free roam) and lets it start.</summary>
+    public string Mission(int mission)
+    {
+        return Do("tap Play", mission == 0 ? "tap FreeRoam" : "tap " + mission, "wait 0.1");
+    }
+
+    /// <summary>Puts an object, such as the player, at a place of the world, as a test may.</summary>
+    public static void Place(string name, float x, float y, float z)
+    {
+        Engine.FindAnywhere(name).transform.position = new Vector3(x, y, z);
+    }
+
     /// <summary>The output's lines, to assert that a whole line is there.</summary>
     public static string[] Lines(string output) { return output.Split(Environment.NewLine); }
 
