@@ -17,6 +17,7 @@ static class GameScreen
         loading.Progress = Kit.UI("LoadingBar", loading.Back.transform, typeof(Slider)).GetComponent<Slider>();
         Hide(loading.Back);
         main = Kit.Make("GameController", canvas, Vector3.zero, typeof(MainConroller)).GetComponent<MainConroller>();
+        main.PlayerLevel = 5;
         Kit.UI("Joystick", canvas, typeof(MobileControlRig));
         Kit.UI("Debug", canvas, typeof(TestUI));
         Kit.UI("InfoWindow", canvas, typeof(InfoWindow));

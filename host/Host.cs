@@ -100,7 +100,9 @@ public static class Host
         int count = arg == null ? 0 : 1;
         foreach (var c in go.GetComponents<Component>())
         {
-            var m = c.GetType().GetMethods(Any).FirstOrDefault(x => (x.Name == method || x.GetCustomAttribute<ContextMenu>()?.menuItem == method)
+            // The editor's menu item comes before a method of the same name (Spawner: Spawn).
+            var m = c.GetType().GetMethods(Any).OrderBy(x => x.GetCustomAttribute<ContextMenu>()?.menuItem == method ? 0 : 1)
+                .FirstOrDefault(x => (x.Name == method || x.GetCustomAttribute<ContextMenu>()?.menuItem == method)
                 && x.GetParameters().Length >= count && x.GetParameters().Skip(count).All(p => p.HasDefaultValue));
             if (m == null) continue;
             var ps = m.GetParameters();

@@ -131,7 +131,7 @@ public class BotController : MonoBehaviour {
 			respawn_cd = (float)objects_spawned.Count / (float)max_objects;
 			var wfs = new WaitForSeconds(respawn_cd);
 			yield return wfs;
-			for (int i = 0; i < objects_spawned.Count; i++)
+			for (int i = objects_spawned.Count - 1; i >= 0; i--)
 			{
 				// destroy_radius_sqr is a squared distance, and NPCs flagged dontDestroy are never
 				// culled however far away they are.

@@ -315,6 +315,7 @@ public class PlayerController : MonoBehaviour
 		GrabEnemy.gameObject.GetComponent<CapsuleCollider> ().enabled = true;
 		GrabEnemy.enabled = true;
 		GrabEnemy.anim.enabled = true;
+		GrabEnemy. indicator.gameObject.SetActive (true);
 		GrabEnemy.gameObject.transform.parent = null;
 		GrabEnemy.Stay = false;
 		GrabEnemy.enabled = true;
@@ -322,6 +323,8 @@ public class PlayerController : MonoBehaviour
 		GrabEnemy.TakeAbsolve ();
 		GrabEnemy.gameObject.transform.parent = null;
 		grabing = false;
+		attack_button.button.interactable = true;
+		attack_button.fill.enabled = false;
 
 		if (OnDrop != null)
 			OnDrop (GrabEnemy);

@@ -55,7 +55,7 @@ public class Quest
     public Quest(Quest other) //конструктор
     {
         action_req = other.action_req;
-        quest_key_value = other.quest_key_value;
+        quest_key_value = new QuestKeyValuePair(other.quest_key_value);
         point = other.point;
         takePoint = other.takePoint;
         radius = other.radius;
@@ -131,8 +131,8 @@ public class QuestControll : MonoBehaviour
 		{
 			if (OnComplete != null)
 			{
-				OnComplete(this);
 				isComleted = true;
+				OnComplete(this);
 			}
 		}
 	}
@@ -147,8 +147,8 @@ public class QuestControll : MonoBehaviour
 			return;
 		if (OnComplete != null)
 		{
-			OnComplete(this);
 			isComleted = true;
+			OnComplete(this);
 		}
 	}
 

@@ -21,8 +21,11 @@ namespace UnityEngine
         public Color color = Color.white;
         public Material(Shader shader) { this.shader = shader; }
         public Material() { }
-        public void SetTexture(string name, Texture value) { }
-        public void SetFloat(string name, float value) { }
+        readonly System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
+        public void SetTexture(string name, Texture value) { values[name] = value; }
+        public void SetFloat(string name, float value) { values[name] = value; }
+        public Texture GetTexture(string name) { object v; return values.TryGetValue(name, out v) ? v as Texture : null; }
+        public float GetFloat(string name) { object v; return values.TryGetValue(name, out v) ? (float)v : 0f; }
         public void SetColor(string name, Color value) { }
     }
 

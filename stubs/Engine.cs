@@ -74,6 +74,7 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             Input.BeginFrame();
+            Debug.lines.Clear();
             foreach (var b in Behaviours().ToArray())
             {
                 if (!b.started && b.enabledCalled && !b.destroyed && b.gameObject.activeInHierarchy)
@@ -327,7 +328,7 @@ namespace UnityEngine
             for (var t = type; t != null && found == null; t = t.BaseType)
             {
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(m => m.Name == name && m.GetParameters().Length <= 1)
+                    .Where(m => m.Name == name && m.GetParameters().Length <= (name == "OnRenderImage" ? 2 : 1))
                     .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
                 if (t.Assembly == typeof(Engine).Assembly) break;
             }

@@ -52,7 +52,9 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, Convert.ToString(message), Environment.StackTrace); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace ?? ""); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
+        /// <summary>The lines drawn in this frame, as the Scene view would show them; each frame starts with none.</summary>
+        public static readonly List<(Vector3 start, Vector3 end, Color color)> lines = new List<(Vector3, Vector3, Color)>();
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { lines.Add((start, end, color)); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
     }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -40,10 +41,11 @@ sealed class Play : IDisposable
         return output.ToString();
     }
 
-    /// <summary>Opens mission N from the menu as a player does (seed HigestLevel=N to unlock it; 0 is free roam) and lets it start.</summary>
+    /// <summary>Opens mission N from the menu as a player does (paging forward; seed HigestLevel=N to unlock it; 0 is free roam) and lets it start.</summary>
     public string Mission(int mission)
     {
-        return Do("tap Play", mission == 0 ? "tap FreeRoam" : "tap " + mission, "wait 0.1");
+        var pages = Enumerable.Repeat("tap Forward", Math.Max(0, mission - 1) / 10);
+        return Do(new[] { "tap Play" }.Concat(pages).Concat(new[] { mission == 0 ? "tap FreeRoam" : "tap " + mission, "wait 0.1" }).ToArray());
     }
 
     /// <summary>Puts an object, such as the player, at a place of the world, as a test may.</summary>
