@@ -26,7 +26,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { values[name] = value; }
         public Texture GetTexture(string name) { object v; return values.TryGetValue(name, out v) ? v as Texture : null; }
         public float GetFloat(string name) { object v; return values.TryGetValue(name, out v) ? (float)v : 0f; }
-        public void SetColor(string name, Color value) { }
     }
 
     public class AudioClip : Object
@@ -52,13 +51,11 @@ namespace UnityEngine
             if (!mute) Console.WriteLine("Sound: " + clip.name);
         }
 
-        public void PlayOneShot(AudioClip c) { if (c != null && !mute) Console.WriteLine("Sound: " + c.name); }
         public void Stop() { playingUntil = -1f; }
     }
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
     }
 
@@ -66,7 +63,6 @@ namespace UnityEngine
     {
         public static Color color;
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 
@@ -82,7 +78,6 @@ namespace UnityEngine
         bool enabledValue = true;
         public Material material;
         public int sortingOrder;
-        public Material sharedMaterial { get { return material; } set { material = value; } }
         public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
     }
 
@@ -104,12 +99,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float[] layerCullDistances = new float[32];
-        public bool layerCullSpherical;
-        public float farClipPlane = 1000f;
         public static Camera main { get { return GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>() ?? Object.FindObjectOfType<Camera>(); } }
     }
-
-    public enum LightType { Spot, Directional, Point }
 
     public class Light : Behaviour
     {

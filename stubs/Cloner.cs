@@ -53,7 +53,6 @@ namespace UnityEngine
             {
                 var a = (RectTransform)src.transform; var b = (RectTransform)dst.transform;
                 b.sizeDelta = a.sizeDelta; b.anchoredPosition = a.anchoredPosition;
-                b.anchorMin = a.anchorMin; b.anchorMax = a.anchorMax; b.pivot = a.pivot;
             }
             foreach (var c in src.components.Where(c => !(c is Transform) && !c.destroyed))
             {

@@ -441,16 +441,6 @@ namespace UnityEngine
             invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time, repeat = repeat });
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (var i in invokes.Where(i => i.due <= Time.time).ToArray())

@@ -97,8 +97,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
 
-        public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
-
         public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SendMessage(string methodName, object value = null) { Engine.SendMessage(this, methodName, value); }
@@ -111,13 +109,6 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag)
         {
             return Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
     }
 }

@@ -58,23 +58,11 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = (T)Cloner.Clone(original, null);
-            var t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
-
         public static T FindObjectOfType<T>() where T : class { return FindObjectOfType(typeof(T)) as T; }
 
         public static Object FindObjectOfType(Type type) { return Engine.FindActive(type).FirstOrDefault(); }
 
         public static T[] FindObjectsOfType<T>() where T : class { return Engine.FindActive(typeof(T)).Cast<T>().ToArray(); }
-
-        public static Object[] FindObjectsOfType(Type type) { return Engine.ToArray(type, Engine.FindActive(type)); }
 
         public static Object[] FindObjectsOfTypeAll(Type type) { return Engine.ToArray(type, Engine.FindAll(type)); }
     }
@@ -86,13 +74,10 @@ namespace UnityEngine
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public class ContextMenu : Attribute { public readonly string menuItem; public ContextMenu(string itemName) { menuItem = itemName; } }

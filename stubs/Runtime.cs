@@ -14,8 +14,6 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static int frameCount { get; private set; }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : scaledDelta; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
         public static float fixedDeltaTime { get { return 0.02f; } set { } }
@@ -26,12 +24,11 @@ namespace UnityEngine
             scaledDelta = real * timeScale;
             unscaledTime += real;
             time += scaledDelta;
-            frameCount++;
         }
 
         internal static void Reset()
         {
-            timeScale = 1f; time = 0f; unscaledTime = 0f; frameCount = 0; scaledDelta = 0f; unscaledDelta = 0f;
+            timeScale = 1f; time = 0f; unscaledTime = 0f; scaledDelta = 0f; unscaledDelta = 0f;
         }
     }
 
@@ -46,7 +43,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(LogType.Log, Convert.ToString(message), ""); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, Convert.ToString(message), ""); }
         public static void LogError(object message) { Write(LogType.Error, Convert.ToString(message), Environment.StackTrace); }
@@ -55,7 +51,6 @@ namespace UnityEngine
         /// <summary>The lines drawn in this frame, as the Scene view would show them; each frame starts with none.</summary>
         public static readonly List<(Vector3 start, Vector3 end, Color color)> lines = new List<(Vector3, Vector3, Color)>();
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { lines.Add((start, end, color)); }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
     }
 
     public static class Application
@@ -164,7 +159,6 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
     }
 

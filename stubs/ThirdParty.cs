@@ -48,11 +48,11 @@ namespace Opsive.ThirdPersonController.Wrappers { internal static class Empty { 
 namespace UnityEngine.AI { internal static class Empty { } }
 
 // The two ad services: an interstitial shows at once, a rewarded ad is always available and is
-// watched to the end.
-public class GMHZ_Show
+// watched to the end. Each service keeps its own instance and event.
+public class AdService<T> where T : new()
 {
-    static GMHZ_Show instance;
-    public static GMHZ_Show Instance { get { return instance ?? (instance = new GMHZ_Show()); } }
+    static T instance;
+    public static T Instance { get { return instance == null ? (instance = new T()) : instance; } }
     public static event Action IncentivizedComplited;
     public static bool IncentivizedAvailable { get { return true; } }
     public bool show_on_timer;
@@ -66,19 +66,6 @@ public class GMHZ_Show
     }
 }
 
-public class MIBEVO_Show
-{
-    static MIBEVO_Show instance;
-    public static MIBEVO_Show Instance { get { return instance ?? (instance = new MIBEVO_Show()); } }
-    public static event Action IncentivizedComplited;
-    public static bool IncentivizedAvailable { get { return true; } }
-    public bool show_on_timer;
+public class GMHZ_Show : AdService<GMHZ_Show> { }
 
-    public void ShowNow() { Console.WriteLine("Ad: interstitial shown"); }
-
-    public void ShowIncentivized()
-    {
-        Console.WriteLine("Ad: rewarded ad watched");
-        IncentivizedComplited?.Invoke();
-    }
-}
+public class MIBEVO_Show : AdService<MIBEVO_Show> { }

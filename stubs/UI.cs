@@ -39,8 +39,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
-        public bool IsInteractable() { return interactable; }
     }
 
     public class Button : Selectable
@@ -53,7 +51,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Simple, Filled }
         public Sprite sprite;
         public Type type;
         public float fillAmount = 1f;
@@ -62,7 +60,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Slider : Selectable
@@ -89,7 +86,6 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public Vector2 cellSize = new Vector2(100f, 100f);
         public Vector2 spacing;
     }
 }
@@ -98,10 +94,7 @@ namespace UnityEngine
 {
     public class RectOffset
     {
-        public int left, right, top, bottom;
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+        public int left, right;
         public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
     }
 }
