@@ -32,7 +32,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float due;
-            public float repeat;
         }
 
         public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
@@ -328,7 +327,7 @@ namespace UnityEngine
             for (var t = type; t != null && found == null; t = t.BaseType)
             {
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(m => m.Name == name && m.GetParameters().Length <= (name == "OnRenderImage" ? 2 : 1))
+                    .Where(m => m.Name == name)
                     .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
                 if (t.Assembly == typeof(Engine).Assembly) break;
             }
@@ -436,17 +435,16 @@ namespace UnityEngine
             coroutines.Remove(c);
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time, repeat = repeat });
+            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time });
         }
 
         static void RunInvokes()
         {
             foreach (var i in invokes.Where(i => i.due <= Time.time).ToArray())
             {
-                if (i.repeat > 0f) i.due += i.repeat;
-                else invokes.Remove(i);
+                invokes.Remove(i);
                 if (!i.owner.destroyed) Send(i.owner, i.method);
             }
         }
