@@ -69,7 +69,6 @@ static class GameScreen
         Kit.Button("ToMenu", canvas, main.Menu);
         Kit.Button("Rate", canvas, main.Rate);
         var menu = Kit.UI("MenuPanel", canvas);
-        Kit.Button("Profile", canvas, () => menu.SetActive(true));
 
         // The in-game menu: upgrades, statistics, earn.
         var upgrades = Kit.UI("UpgradeBox", menu.transform, typeof(UpgradeBox)).GetComponent<UpgradeBox>();
@@ -97,6 +96,7 @@ static class GameScreen
         upgrades.crit_unlocked = Kit.Sprite("crit_unlocked");
 
         var statistics = upgrades.statisticBox = Kit.UI("Statistics", menu.transform, typeof(StatisticBox)).GetComponent<StatisticBox>();
+        Kit.Button("Profile", canvas, () => { menu.SetActive(true); upgrades.Show(); statistics.Show(); });
         statistics.level = Kit.Text("Stat Level", statistics.transform);
         statistics.health = Kit.Text("Stat Health", statistics.transform);
         statistics.hunger = Kit.Text("Stat Hunger", statistics.transform);

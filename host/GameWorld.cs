@@ -55,7 +55,11 @@ static partial class GameWorld
         Kit.Make("HeightLimits", birds.transform, Vector3.zero, typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(40, 10, 40);
         birds.GetComponent<FlyingNeutralController>().Bird = Kit.Make("Bird", birds.transform);
 
-        Kit.Make("Frog", null, new Vector3(8, 0, -8), typeof(NPCJump), typeof(Rigidbody), typeof(BoxCollider)).GetComponent<NPCJump>().jumpForce = 3;
+        var frog = Kit.Make("Frog", null, new Vector3(8, 0, -8), typeof(NPCJump), typeof(Rigidbody), typeof(BoxCollider));
+        frog.GetComponent<NPCJump>().jumpForce = 3;
+        frog.GetComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+        // At mass 10 its pushes (3 on about half the frames) give small hops that gravity brings back down.
+        frog.GetComponent<Rigidbody>().mass = 10;
         var barrel = Food("Water Barrel", null, new Vector3(5, 0, 8), FoodType.WaterSingle, StatType.water, 30);
         barrel.gameObject.tag = "water";
         barrel.gameObject.AddComponent<MeshRenderer>();

@@ -27,6 +27,7 @@ static partial class GameWorld
         var go = Kit.Make(name, parent, position, typeof(NPCBehaviour), typeof(Rigidbody), typeof(CapsuleCollider), typeof(BoxCollider));
         go.tag = "Enemy";
         go.GetComponent<CapsuleCollider>().height = 1;
+        go.GetComponent<CapsuleCollider>().center = go.GetComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
         var npc = go.GetComponent<NPCBehaviour>();
         Kit.Set(npc, "obj_interractable_type", InterractableType.Enemy);
         Kit.Set(npc, "type_of_food", FoodType.FoodSingle);

@@ -69,7 +69,7 @@ public static class Host
                 default: output.WriteLine("unknown command: " + words[0]); break;
             }
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is InvalidCastException || e is OverflowException)
         {
             output.WriteLine("cannot run '" + line + "': " + e.Message);
         }

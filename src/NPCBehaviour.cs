@@ -389,6 +389,7 @@ public class NPCBehaviour : Food
 	}
 	public void TakeAbsolve()
 	{
+		ToSimpleState();
 		if (OnAbsolve != null)
 		{
 			OnAbsolve(this);

@@ -311,6 +311,7 @@ public class PlayerController : MonoBehaviour
 		if (GrabEnemy == null || !grabing)
 			return;
 		GrabEnemy.gameObject.GetComponent<Rigidbody>().useGravity = true;
+		GrabEnemy.gameObject.GetComponent<Rigidbody>().isKinematic = false;
 		GrabEnemy.gameObject.GetComponent<BoxCollider> ().enabled = true;
 		GrabEnemy.gameObject.GetComponent<CapsuleCollider> ().enabled = true;
 		GrabEnemy.enabled = true;

@@ -73,7 +73,8 @@ namespace UnityEngine
         public bool Equals(Vector3 o) { return x == o.x && y == o.y && z == o.z; }
         public override bool Equals(object o) { return o is Vector3 v && Equals(v); }
         public override int GetHashCode() { return HashCode.Combine(x, y, z); }
-        public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z); }
+        // Two decimals; a value that rounds to zero prints as 0.00, not -0.00.
+        public override string ToString() { return string.Format("({0:0.00;-0.00;0.00}, {1:0.00;-0.00;0.00}, {2:0.00;-0.00;0.00})", x, y, z); }
     }
 
     public struct Quaternion

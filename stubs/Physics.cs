@@ -1,5 +1,6 @@
 // Stand-in for the engine's physics: colliders tested as world axis-aligned boxes, trigger and
-// collision messages, raycasts against those boxes, and rigidbodies that nothing integrates.
+// collision messages, raycasts against those boxes, and rigidbodies that move by their velocity under
+// gravity and stand on the ground.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -129,6 +130,7 @@ namespace UnityEngine
         internal static void Step()
         {
             var live = Live();
+            Move(live);
             var boxes = live.Select(c => c.bounds).ToArray();
             var bodies = live.Select(c => c.attachedRigidbody).ToArray();
             var now = new Dictionary<(Collider, Collider), bool>();
@@ -160,6 +162,32 @@ namespace UnityEngine
                 Collider a = pair.Key.Item1, b = pair.Key.Item2;
                 if (Gone(a) || Gone(b)) continue;
                 Notify(a, b, pair.Value, "Exit");
+            }
+        }
+
+        // Bodies that are not kinematic fall and move by their velocity, then stand on the top of a
+        // ground (a solid collider without a body) that their box overlaps, if their centre is not below it.
+        static void Move(Collider[] live)
+        {
+            var bodies = live.Select(c => c.attachedRigidbody).ToArray();
+            var grounds = live.Where((c, i) => !c.isTrigger && bodies[i] == null).Select(c => c.bounds).ToArray();
+            foreach (var body in Engine.FindActive(typeof(Rigidbody)).Cast<Rigidbody>())
+            {
+                if (body.isKinematic) continue;
+                if (body.useGravity) body.velocity += Vector3.up * (-9.81f * Time.fixedDeltaTime);
+                body.transform.position += body.velocity * Time.fixedDeltaTime;
+                var own = live.Where((c, i) => !c.isTrigger && bodies[i] == body).Select(c => c.bounds).ToArray();
+                if (own.Length == 0) continue;
+                var box = own[0];
+                foreach (var b in own) { box.Encapsulate(b.min); box.Encapsulate(b.max); }
+                foreach (var ground in grounds)
+                {
+                    if (!box.Intersects(ground) || box.center.y < ground.max.y) continue;
+                    var lift = Vector3.up * (ground.max.y - box.min.y);
+                    body.transform.position += lift;
+                    box.center += lift;
+                    if (body.velocity.y < 0) body.velocity = new Vector3(body.velocity.x, 0, body.velocity.z);
+                }
             }
         }
 

@@ -23,6 +23,12 @@ public class ShopTests
         Assert.Contains("Stat Health: Text \"105\"", after);
         Assert.Equal(105, PlayerController.Instance.Stats.GetMaxValue(StatType.health));
         Assert.Equal(2, PlayerPrefs.GetInt("HealthLevel"));
+        // Reopened after a kill, the menu shows the new gold and experience.
+        p.Do("tap CloseMenu");
+        MainConroller.Instance.spawn_controller.Spawn("Rat").transform.position = Vector3.forward;
+        var reopened = Play.Lines(p.Do("wait 0.02", "tap Attack", "tap Profile", "look"));
+        Assert.Contains("MenuGold: Text \"30\"", reopened);
+        Assert.Contains("InfoLevel: Text \"lvl: 1 EXP: 10/50\"", reopened);
     }
 
     [Fact]

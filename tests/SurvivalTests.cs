@@ -109,22 +109,28 @@ public class SurvivalTests
         using var p = new Play();
         Random.InitState(1);
         p.Mission(0);
-        var boar = Near("Boar", 0, 2);
+        var wolf = Near("Wolf", 0, 1);
         var grip = PlayerController.Instance.GrapTarget;
-        p.Do("wait 0.1", "tap Grab", "stick 0 1", "wait 0.5", "stick 0 0", "wait 0.1");
-        Assert.Equal(grip, boar.transform.parent);
-        Assert.Equal(grip.position, boar.transform.position);
-        Assert.False(boar.enabled);
+        p.Do("wait 0.02", "tap Grab", "stick 0 1", "wait 0.5", "stick 0 0", "wait 0.1");
+        Assert.Equal(grip, wolf.transform.parent);
+        Assert.Equal(grip.position, wolf.transform.position);
+        Assert.False(wolf.enabled);
         Assert.Contains("Attack is not interactable", p.Do("tap Attack"));
         p.Do("tap Grab");
-        Assert.Null(boar.transform.parent);
-        Assert.True(boar.enabled);
+        Assert.Null(wolf.transform.parent);
+        Assert.True(wolf.enabled);
         Assert.DoesNotContain("not interactable", p.Do("tap Attack"));
-        p.Do("wait 1.1", "tap Grab");
-        Assert.Equal(grip, boar.transform.parent);
-        p.Do("tap Release");
-        Assert.Null(boar.transform.parent);
-        Assert.True(boar.enabled && boar.indicator.gameObject.activeSelf);
+        // The freed wolf falls back to the ground and fights again.
+        float hp = Stats[StatType.health];
+        p.Do("wait 3");
+        Assert.InRange(wolf.transform.position.y, -0.001f, 0.001f);
+        Assert.True(Stats[StatType.health] < hp);
+        p.Do("tap Grab");
+        Assert.Equal(grip, wolf.transform.parent);
+        p.Do("tap Release", "wait 1");
+        Assert.Null(wolf.transform.parent);
+        Assert.True(wolf.enabled && wolf.indicator.gameObject.activeSelf);
+        Assert.InRange(wolf.transform.position.y, -0.001f, 0.001f);
         Assert.DoesNotContain("not interactable", p.Do("tap Attack"));
     }
 

@@ -41,13 +41,17 @@ public class ToolTests
     public void J21_Scenery()
     {
         using var p = new Play("HigestLevel=12");
+        Random.InitState(3);
         p.Mission(4);
         Vector3 bird = At("Bird").position, dancer = At("Dancer 3").position;
         p.Do("wait 3");
         Assert.NotEqual(bird, At("Bird").position);
         Assert.NotEqual(dancer, At("Dancer 3").position);
         Assert.InRange(Vector3.Distance(At("Bird").position, At("Birds").position), 10, 20);
-        Assert.True(Get<Rigidbody>("Frog").velocity.y > 0);
+        var frog = Enumerable.Range(0, 10).Select(i => { p.Do("wait 0.5"); return At("Frog").position.y; }).ToArray();
+        Assert.Contains(frog, y => y > 0.01f);
+        Assert.Contains(frog, y => Mathf.Abs(y) < 0.001f);
+        Assert.All(frog, y => Assert.InRange(y, -0.001f, 3));
         for (int i = 1; i <= 3; i++) Assert.InRange(Vector3.Distance(At("Dancer " + i).position, At("Point 1").position), 0, 8);
         Play.Place("Player", 0, 80, 0);
         p.Do("wait 0.1");
@@ -103,6 +107,7 @@ public class ToolTests
         Application.logMessageReceived += Log;
         p.Mission(0);
         Assert.Equal("5", p.Do("call Missions GetRadius").Trim());
+        Assert.StartsWith("cannot run", p.Do("call SpawnZone set_position \"(0, 20, -40)\""));
         p.Do("call LayerFinder Find", "call MonoPull PrintHash");
         Assert.Contains("Ground/\n", logs);
         Assert.Contains("\"Wolf\" :\n\t - Wolf 1", logs);
