@@ -130,9 +130,9 @@ namespace UnityEngine
         internal static void Step()
         {
             var live = Live();
-            Move(live);
-            var boxes = live.Select(c => c.bounds).ToArray();
             var bodies = live.Select(c => c.attachedRigidbody).ToArray();
+            Move(live, bodies);
+            var boxes = live.Select(c => c.bounds).ToArray();
             var now = new Dictionary<(Collider, Collider), bool>();
             for (int i = 0; i < live.Length; i++)
             {
@@ -167,16 +167,16 @@ namespace UnityEngine
 
         // Bodies that are not kinematic fall and move by their velocity, then stand on the top of a
         // ground (a solid collider without a body) that their box overlaps, if their centre is not below it.
-        static void Move(Collider[] live)
+        static void Move(Collider[] live, Rigidbody[] bodies)
         {
-            var bodies = live.Select(c => c.attachedRigidbody).ToArray();
             var grounds = live.Where((c, i) => !c.isTrigger && bodies[i] == null).Select(c => c.bounds).ToArray();
+            var solids = Enumerable.Range(0, live.Length).Where(i => !live[i].isTrigger && bodies[i] != null).ToLookup(i => bodies[i], i => live[i]);
             foreach (var body in Engine.FindActive(typeof(Rigidbody)).Cast<Rigidbody>())
             {
                 if (body.isKinematic) continue;
                 if (body.useGravity) body.velocity += Vector3.up * (-9.81f * Time.fixedDeltaTime);
                 body.transform.position += body.velocity * Time.fixedDeltaTime;
-                var own = live.Where((c, i) => !c.isTrigger && bodies[i] == body).Select(c => c.bounds).ToArray();
+                var own = solids[body].Select(c => c.bounds).ToArray();
                 if (own.Length == 0) continue;
                 var box = own[0];
                 foreach (var b in own) { box.Encapsulate(b.min); box.Encapsulate(b.max); }
