@@ -81,7 +81,7 @@ public class Ally : MonoBehaviour, IInterractable
 		// Only the yaw is kept, so the ally turns on the spot and never tilts toward a target
 		// above or below it.
 		target_rotation = Quaternion.Euler(0f, target_rotation.eulerAngles.y, 0f);
-		transform.rotation = Quaternion.Slerp(transform.rotation, target_rotation, Time.fixedDeltaTime * rotation_speed);
+		transform.rotation = Quaternion.Slerp(transform.rotation, target_rotation, Time.deltaTime * rotation_speed);
 		transform.rotation = Quaternion.Euler(0f, transform.eulerAngles.y, 0f);
 
 		

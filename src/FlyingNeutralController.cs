@@ -46,12 +46,10 @@ public class FlyingNeutralController : MonoBehaviour
 			instance = this;
 		}
 
-		// Children are looked up under the singleton's transform, so every instance reads the
-		// first controller's points.
-		TargetPoint = instance.transform.Find("TargetPoint").transform.position;
-		RangeMin = instance.transform.Find("RangeMin").GetComponent<SphereCollider>();
-		RangeMax = instance.transform.Find("RangeMax").GetComponent<SphereCollider>();
-		HeightLimits = instance.transform.Find("HeightLimits").GetComponent<BoxCollider>();
+		TargetPoint = transform.Find("TargetPoint").transform.position;
+		RangeMin = transform.Find("RangeMin").GetComponent<SphereCollider>();
+		RangeMax = transform.Find("RangeMax").GetComponent<SphereCollider>();
+		HeightLimits = transform.Find("HeightLimits").GetComponent<BoxCollider>();
 
 		float RangiDistansce = RangeMax.radius - RangeMin.radius;
 
@@ -113,10 +111,10 @@ public class FlyingNeutralController : MonoBehaviour
 		switch (FlyingDirection)
 		{
 			case Direction.Clockwise:
-				CurrentAngle += RotationSpeed;
+				CurrentAngle -= RotationSpeed;
 				break;
 			case Direction.CounterClockwise:
-				CurrentAngle -= RotationSpeed;
+				CurrentAngle += RotationSpeed;
 				break;
 			default:
 				break;
@@ -128,8 +126,7 @@ public class FlyingNeutralController : MonoBehaviour
 		}
 		else if (CurrentAngle >= 360)
 		{
-			// An angle at or past 360 restarts at 0 instead of keeping the excess.
-			CurrentAngle = 0;
+			CurrentAngle -= 360;
 		}
 
 		MoveAndRotateBird(CurrentAngle, CurrentDistanceFromCenter);

@@ -69,6 +69,7 @@ public class FollwingAnimals : MonoBehaviour
         if (coll.gameObject.CompareTag("Mother")) {
             TofindMother = true;
             target = coll.transform;
+            move_speed = MainConroller.Instance.player.base_speed;
             StopCoroutine(cr_CheckRange());
             StartCoroutine(cr_Check());
         }

@@ -17,6 +17,7 @@ public class HealthIndicator : MonoBehaviour
         if (inited) return;
         fill_trans = sr_fill.transform;
         base_x_scale = fill_trans.localScale.x;
+        tmp_vect = fill_trans.localScale;
         x_scale = base_x_scale;
         inited = true;
     }

@@ -136,7 +136,7 @@ public class MainConroller : MonoBehaviour
         if (showStick)
             FindObjectOfType<UnityStandardAssets.CrossPlatformInput.MobileControlRig>().ShowStick(true);
         Time.timeScale = 1;
-        player.playerAirMotionAudioSource.mute = true;
+        player.playerAirMotionAudioSource.mute = false;
 
     }
     

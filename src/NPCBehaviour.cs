@@ -326,6 +326,7 @@ public class NPCBehaviour : Food
 				Idle = true;
 				Agrro = false;
 				speed = 0;
+				StopCoroutine("cr_StateTimer");
 				StartCoroutine("cr_StateTimer");
 				break;
 			case States.Walk:

@@ -453,12 +453,12 @@ public class PlayerController : MonoBehaviour
 
 		if (x > 0) {
 			motion_speed = x * base_speed * speed_multipler;
-			inertia.y = motionSpeed;
+			inertia.y = motion_speed;
 		} 
 
 		if (x < 0) {
 			motion_speed = x * back_speed;
-			inertia.y = motionSpeed;
+			inertia.y = motion_speed;
 		}
 		#endregion
 

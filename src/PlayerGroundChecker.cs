@@ -1,12 +1,13 @@
 /*
- * Trigger volume that drives the player's IsGrounded flag: entering a collider on layer 12 sets it
- * true, and leaving one sets it false.
+ * Trigger volume that drives the player's IsGrounded flag: it is true while the volume touches at
+ * least one collider on layer 12.
  */
 using UnityEngine;
 
 public class PlayerGroundChecker : MonoBehaviour {
 
 	private PlayerController character;
+	private int grounds;
 
 	// Use this for initialization
 	void Start () {
@@ -18,7 +19,7 @@ public class PlayerGroundChecker : MonoBehaviour {
 
         if (other.gameObject.layer == 12)
         {
-            character.IsGrounded = true;
+            character.IsGrounded = ++grounds > 0;
         }
     }
 
@@ -26,7 +27,7 @@ public class PlayerGroundChecker : MonoBehaviour {
     {
         if (other.gameObject.layer == 12)
         {
-            character.IsGrounded = false;
+            character.IsGrounded = --grounds > 0;
         }
     }
 }

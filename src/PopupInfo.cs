@@ -20,7 +20,7 @@ public class PopupInfo : MonoBehaviour {
 
 	private IEnumerator cr_Show(){
 		Color col = Color.white;
-		float t = show_time;
+		float t = flash_time;
 
 		label.color = col;
 

@@ -141,7 +141,7 @@ public class QuestControll : MonoBehaviour
 	{
 		if (trigger.tag != "Player")
 			return;
-		Correct_zone = true;
+		Correct_zone = CurrentQuest.correct_zone = true;
 
 		if (CurrentQuest.action_req != TaskAction.Reach && CurrentQuest.action_req != TaskAction.Bring)
 			return;
@@ -156,7 +156,7 @@ public class QuestControll : MonoBehaviour
 	{
 		if (trigger.tag == "Player")
 		{
-			Correct_zone = false;
+			Correct_zone = CurrentQuest.correct_zone = false;
 		}
 	}
 }

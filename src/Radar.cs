@@ -68,6 +68,7 @@ public class Radar : MonoBehaviour
         int ind = 2;
         foreach (NPCBehaviour npc in npces)
         {
+            if (ind >= botColor.Length) break;
             Vector3 diff = npc.transform.position - playerTransform.position;
 
             if (diff.sqrMagnitude < 4950f)
@@ -105,6 +106,7 @@ public class Radar : MonoBehaviour
         {
             foreach (var addedNpc in AddedNpc)
             {
+                if (ind >= botColor.Length) break;
                 Vector3 diff = addedNpc.position - playerTransform.position;
 
                 if (diff.sqrMagnitude < 4950f)

@@ -144,7 +144,7 @@ public class SetObjActiveOnLevel : MonoBehaviour
                         int angle_y = (i % 2 == 0)? Random.Range(270, 359) : Random.Range(90, 180);
 
                         Debug.Log(angle_y);
-                        o.transform.rotation = new Quaternion(0, 1, 0, angle_y * Mathf.Deg2Rad);
+                        o.transform.rotation = Quaternion.Euler(0, angle_y, 0);
 
                         Object.DestroyImmediate(o.GetComponent<NPCBehaviour>());
                         DestroyObjByName(o, "InteractableTrigger", "Health", "SpawnLock");

@@ -24,7 +24,7 @@ public class StaticData
     {
         get
         {
-            return ExpToLevel.Length > PlayerLevel ? ExpToLevel[PlayerLevel - 1] : ExpToLevel[ExpToLevel.Length - 1] + (PlayerLevel - ExpToLevel.Length + 1) * 50;
+            return ExpToLevel.Length >= PlayerLevel ? ExpToLevel[PlayerLevel - 1] : ExpToLevel[ExpToLevel.Length - 1] + (PlayerLevel - ExpToLevel.Length + 1) * 50;
         }
     }
 
@@ -40,7 +40,7 @@ public class StaticData
     {
         ExpCurrent += value;
 
-        if (ExpToLevel.Length > PlayerLevel)
+        if (ExpToLevel.Length >= PlayerLevel)
         {
             if (ExpCurrent > ExpToLevel[PlayerLevel - 1])
             {
@@ -58,6 +58,8 @@ public class StaticData
             {
                 ExpCurrent -= lastLevel;
                 PlayerLevel++;
+
+                PlayerController.Instance.Gain();
             }
         }
     }
@@ -313,7 +315,7 @@ public class AllyInfo {
                 }
             }
 
-            return 0;
+            return levels_to_child.Length;
         }
     }
 
@@ -329,7 +331,7 @@ public class AllyInfo {
                 }
             }
 
-            return 0;
+            return levels_to_ally.Length;
         }
     }
 
@@ -353,7 +355,7 @@ public class AllyInfo {
     {
         get
         {
-            return levels_to_ally[AllyCapacity];
+            return levels_to_ally[Mathf.Min(AllyCapacity, levels_to_ally.Length - 1)];
         }
     }
 
@@ -361,7 +363,7 @@ public class AllyInfo {
     {
         get
         {
-            return levels_to_child[ChildCapacity];
+            return levels_to_child[Mathf.Min(ChildCapacity, levels_to_child.Length - 1)];
         }
     }
 

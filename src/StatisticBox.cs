@@ -43,21 +43,21 @@ public class StatisticBox : MonoBehaviour {
 
         herd_parent.sizeDelta = new Vector2(herd_width_base * StaticData.ally_info.AllyCount, herd_parent.sizeDelta.y);
 
-        for (int i = 0; i < StaticData.ally_info.AllyCount; i++)
+        for (int i = 0; i < herd.Length; i++)
         {
-            herd[i].SetActive(true);
+            herd[i].SetActive(i < StaticData.ally_info.AllyCount);
         }
 
-        for (int i = 0; i < StaticData.ally_info.ChildCount; i++)
+        for (int i = 0; i < breed.Length; i++)
         {
-            breed[i].SetActive(true);
+            breed[i].SetActive(i < StaticData.ally_info.ChildCount);
         }
 
         InfoLevlText.text = string.Format("lvl: {0} EXP: {1}/{2}", StaticData.PlayerLevel.ToString()
-            , StaticData.ExpCurrent.ToString(), StaticData.ExpToLevel.Length > StaticData.PlayerLevel ? StaticData.ExpToLevel[StaticData.PlayerLevel - 1].ToString() 
+            , StaticData.ExpCurrent.ToString(), StaticData.ExpToLevel.Length >= StaticData.PlayerLevel ? StaticData.ExpToLevel[StaticData.PlayerLevel - 1].ToString() 
             : (StaticData.ExpToLevel[StaticData.ExpToLevel.Length - 1] + (StaticData.PlayerLevel - StaticData.ExpToLevel.Length + 1) * 50).ToString());
 
-        ExpSlider.value = (float)StaticData.ExpCurrent / (StaticData.ExpToLevel.Length > StaticData.PlayerLevel ? StaticData.ExpToLevel[StaticData.PlayerLevel-1] 
+        ExpSlider.value = (float)StaticData.ExpCurrent / (StaticData.ExpToLevel.Length >= StaticData.PlayerLevel ? StaticData.ExpToLevel[StaticData.PlayerLevel-1] 
             : StaticData.ExpToLevel[StaticData.ExpToLevel.Length - 1] + (StaticData.PlayerLevel - StaticData.ExpToLevel.Length + 1) * 50);
     }
 }

@@ -45,7 +45,7 @@ public class Task {
 
     public Task(Task other) {
         action_req = other.action_req;
-        task_key_value = other.task_key_value;
+        task_key_value = new TaskKeyValuePair(other.task_key_value);
         point = other.point;
         takePoint = other.takePoint;
         radius = other.radius;
@@ -97,9 +97,8 @@ public class TaskController : MonoBehaviour {
             if (current_task.action_req == TaskAction.Kill || current_task.action_req == TaskAction.Save)
                 for (int i = 0; i < obj.task_key.Length; i++) {
                     if (obj.task_key[i] == this.current_task.task_key_value.task_key && this.current_task.task_key_value.value > 0) {
-                        current_task.task_key_value.value -= 1;
-
                         if ((current_task.ZoneReq && correct_zone) || !current_task.ZoneReq) {
+                            current_task.task_key_value.value -= 1;
                             obj.dontDestroy = false;
                             Progress();
                         }
@@ -107,8 +106,8 @@ public class TaskController : MonoBehaviour {
                 }
 
             if (current_task.action_req == TaskAction.KillThemAll && current_task.task_key_value.value > 0) {
-                current_task.task_key_value.value -= 1;
                 if ((current_task.ZoneReq && correct_zone) || !current_task.ZoneReq) {
+                    current_task.task_key_value.value -= 1;
                     obj.dontDestroy = false;
                     Progress();
                 }
@@ -131,7 +130,7 @@ public class TaskController : MonoBehaviour {
                     tk = null;
                 }
 
-                if (tk != null && tk.value > 0) {
+                if (tk != null && tk.value > 0 && obj.task_key.Contains(tk.task_key)) {
                     if ((current_task.ZoneReq && correct_zone) || !current_task.ZoneReq) {
                         tk.value--;
                         if (tk.value > 0) {

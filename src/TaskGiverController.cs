@@ -37,10 +37,9 @@ public class TaskGiverController : MonoBehaviour
 					{
 						if (key == quest.CurrentQuest.quest_key_value.quest_key && quest.CurrentQuest.quest_key_value.value > 0)
 						{
-							quest.CurrentQuest.quest_key_value.value -= 1;
-
 							if ((quest.CurrentQuest.ZoneReq && quest.Correct_zone) || !quest.CurrentQuest.ZoneReq)
 							{
+								quest.CurrentQuest.quest_key_value.value -= 1;
 								obj.dontDestroy = false;
 								quest.Progress();
 							}
@@ -57,7 +56,7 @@ public class TaskGiverController : MonoBehaviour
 				if (quest.CurrentQuest.action_req == TaskAction.Eat)
 				{
 					var tk = quest.CurrentQuest.quest_key_value;
-					if (tk != null && tk.value > 0)
+					if (tk != null && tk.value > 0 && obj.task_key.Contains(tk.quest_key))
 					{
 						if ((quest.CurrentQuest.ZoneReq && quest.Correct_zone) || !quest.CurrentQuest.ZoneReq)
 						{
@@ -70,7 +69,7 @@ public class TaskGiverController : MonoBehaviour
 						}
 						else if (!quest.Correct_zone)
 						{
-							if (!obj.task_key.Contains(tk.quest_key)) return;
+							if (!obj.task_key.Contains(tk.quest_key)) continue;
 
 							tk.value--;
 							if (tk.value > 0)
@@ -176,7 +175,7 @@ public class TaskGiverController : MonoBehaviour
 			q.isCurrentQuest = false;
 		}
 		obj.isCurrentQuest = true;
-		CurrentQuest = new Quest(obj.CurrentQuest);
+		CurrentQuest = obj.CurrentQuest;
 
 		MainConroller.Instance.popup.Show(CurrentQuest.description);
 	}
@@ -186,9 +185,9 @@ public class TaskGiverController : MonoBehaviour
 		if (OnCompleteQuest != null)
 		{
 			OnCompleteQuest(obj);
-			CurrentQuest = new Quest();
-            Debug.Log(obj);
-			DeleteCompletedQuest();
 		}
+		CurrentQuest = new Quest();
+        Debug.Log(obj);
+		DeleteCompletedQuest();
 	}
 }

@@ -60,6 +60,16 @@ public class FightTests
             p.Do("stick 0 0", "wait 0.1");
             Assert.False(anim.GetBool("Moving"));
             Assert.Equal(0.3f, anim.GetFloat("Speed"), 3);
+
+            // Across the ground and a patch of ground, leaving the patch keeps the player grounded.
+            var patch = new GameObject("Patch", typeof(BoxCollider)) { layer = 12 };
+            patch.GetComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+            patch.transform.position = new Vector3(0, -0.5f, 0);
+            Play.Place("Player", 0, 0, 0);
+            p.Do("wait 0.1");
+            Play.Place("Player", 20, 0, 0);
+            p.Do("wait 0.1");
+            Assert.True(PlayerController.Instance.IsGrounded);
         }
     }
 
@@ -95,17 +105,22 @@ public class FightTests
     {
         using (var p = new Play())
         {
-            Random.InitState(6);
+            Random.InitState(3);
             p.Mission(0);
             var rat = Spawn(p, "Rat");
             var start = rat.transform.position;
             var seen = new HashSet<States>();
-            for (int i = 0; i < 50; i++)
+            var changes = new List<int>();
+            for (int i = 0; i < 500; i++)
             {
-                p.Do("wait 0.2");
+                var was = rat.state;
+                p.Do("wait 0.02");
                 seen.Add(rat.state);
+                if (rat.state != was) changes.Add(i);
             }
             Assert.Equal(new HashSet<States> { States.Idle, States.Walk }, seen);
+            // One state timer: a state holds at least min_state_time (2 s, 100 frames).
+            Assert.All(changes.Skip(1).Select((c, i) => c - changes[i]), gap => Assert.True(gap >= 100, gap + " frames"));
             Assert.NotEqual(start, rat.transform.position);
             rat.transform.position = new Vector3(0, 0.5f, 5);
             p.Do("call \"" + rat.name + "\" TakeDamage 10", "wait 1");

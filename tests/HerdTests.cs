@@ -73,7 +73,7 @@ public class HerdTests
     {
         var info = new AllyInfo();
         info.Init(1, 1);
-        foreach (var (level, allies, babies) in new[] { (4, 0, 0), (5, 1, 0), (10, 1, 1), (15, 2, 1), (20, 2, 2), (25, 3, 2), (29, 3, 2) })
+        foreach (var (level, allies, babies) in new[] { (4, 0, 0), (5, 1, 0), (10, 1, 1), (15, 2, 1), (20, 2, 2), (25, 3, 2), (29, 3, 2), (30, 3, 3), (40, 4, 3) })
         {
             StaticData.PlayerLevel = level;
             Assert.Equal((allies, babies), (info.AllyCapacity, info.ChildCapacity));
@@ -82,6 +82,9 @@ public class HerdTests
         Assert.Equal((false, 15, false, 20), (info.AllyAllowed, info.NextAllyLevel, info.ChildAllowed, info.NextChildLevel));
         StaticData.PlayerLevel = 15;
         Assert.True(info.AllyAllowed);
+        StaticData.PlayerLevel = 40;
+        info.Init(4, 3);
+        Assert.Equal((false, 35, false, 30), (info.AllyAllowed, info.NextAllyLevel, info.ChildAllowed, info.NextChildLevel));
     }
 
     [Fact]
@@ -119,6 +122,19 @@ public class HerdTests
         p.Do("tap Continue");
         quests.SetQuest(0);
         Assert.Contains("Progress: Text \"0/2\"", Play.Lines(p.Do("look")));
+
+        // With a zone, a kill outside it uses up nothing; inside, the arrow hides and kills count.
+        quests.QuestsList[0].point = Engine.FindAnywhere("Point 1").transform;
+        quests.QuestsList[0].radius = 5;
+        quests.SetQuest(0);
+        var zoned = quests.ActiveQuestsList.Last().CurrentQuest;
+        BotController.Instance.Spawn("Wolf").TakeDamage(100);
+        Assert.Equal(2, zoned.TotalReq);
+        Play.Place("Player", 0, 0, 40);
+        p.Do("wait 0.1");
+        Assert.False(Engine.FindAnywhere("QuestArrow").activeSelf);
+        BotController.Instance.Spawn("Wolf").TakeDamage(100);
+        Assert.Equal(1, zoned.TotalReq);
     }
 
     [Fact]

@@ -183,5 +183,26 @@ public class MissionTests
         p.Do("wait 0.1");
         Assert.False(arrow.gameObject.activeSelf);
         Assert.Contains("Progress: Text \"1/2\"", Play.Lines(p.Do("tap Eat", "look")));
+
+        // Kills count only inside the zone and leave the task's template whole; an eaten corpse counts only by its key.
+        foreach (var id in new[] { 2, 8 })
+        {
+            task.tasks[id].point = Engine.FindAnywhere("Point 1").transform;
+            task.tasks[id].radius = 5;
+            task.SetTask(id);
+            Play.Place("Player", 0, 0, 0);
+            p.Do("wait 0.1");
+            BotController.Instance.Spawn("Rat").TakeDamage(100);
+            Assert.Equal(task.tasks[id].task_key_value.value, task.Current_task.TotalReq);
+            Play.Place("Player", 0, 0, 40);
+            p.Do("wait 0.1");
+            BotController.Instance.Spawn("Rat").TakeDamage(100);
+            Assert.Contains("Progress: Text \"1/" + task.tasks[id].task_key_value.value + "\"", Play.Lines(p.Do("look")));
+        }
+        task.SetTask(14);
+        var boar = BotController.Instance.Spawn("Boar");
+        boar.TakeDamage(100);
+        boar.Eated();
+        Assert.Contains("Progress: Text \"0/3\"", Play.Lines(p.Do("look")));
     }
 }

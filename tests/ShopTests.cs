@@ -68,8 +68,10 @@ public class ShopTests
         p.Mission(5);
         Assert.Contains("Joystick: stick hidden", Play.Lines(p.Do("tap Pause", "look")));
         Assert.Equal(0f, Time.timeScale);
+        Assert.True(PlayerController.Instance.playerAirMotionAudioSource.mute);
         Assert.Contains("Joystick: stick shown", Play.Lines(p.Do("tap Resume", "look")));
         Assert.Equal(1f, Time.timeScale);
+        Assert.False(PlayerController.Instance.playerAirMotionAudioSource.mute);
         Assert.Contains("Rate us: please rate this game", p.Do("tap Rate"));
         Assert.Contains("Rate us: please rate this game", p.Do("call Mission CompleteMission", "wait 1.6"));
     }

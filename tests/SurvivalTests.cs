@@ -142,7 +142,7 @@ public class SurvivalTests
         p.Mission(0);
         var label = Engine.FindAnywhere("Label").GetComponent<Text>();
         Assert.Contains("Label: Text \"Roam free\"", p.Do("look"));
-        p.Do("wait 3.4");
+        p.Do("wait 2.4");
         Assert.InRange(label.color.a, 0.3f, 0.7f);
         Assert.DoesNotContain("Label: Text", p.Do("wait 0.7", "look"));
 

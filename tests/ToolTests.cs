@@ -35,6 +35,8 @@ public class ToolTests
         p.Do("stick 1 0", "wait 0.5", "stick 0 0", "wait 0.1");
         Assert.InRange(At("Player").eulerAngles.y, 30, 90);
         Assert.Equal(At("Player").eulerAngles.y, At("Radar").eulerAngles.z, 3);
+        // More animals than dots: the dots run out, the radar goes on.
+        p.Do(Enumerable.Repeat("key T", 45).Append("wait 0.1").ToArray());
     }
 
     [Fact]
@@ -48,6 +50,13 @@ public class ToolTests
         Assert.NotEqual(bird, At("Bird").position);
         Assert.NotEqual(dancer, At("Dancer 3").position);
         Assert.InRange(Vector3.Distance(At("Bird").position, At("Birds").position), 10, 20);
+        // A second flock flies within its own ranges.
+        var flock = Object.Instantiate(Engine.FindAnywhere("Birds")).transform;
+        flock.position = new Vector3(0, 30, -100);
+        flock.Find("RangeMin").GetComponent<SphereCollider>().radius = 40;
+        flock.Find("RangeMax").GetComponent<SphereCollider>().radius = 50;
+        p.Do("wait 1");
+        Assert.InRange(Vector3.Distance(flock.Find("Bird").position, flock.position), 40, 50);
         var frog = Enumerable.Range(0, 10).Select(i => { p.Do("wait 0.5"); return At("Frog").position.y; }).ToArray();
         Assert.Contains(frog, y => y > 0.01f);
         Assert.Contains(frog, y => Mathf.Abs(y) < 0.001f);
