@@ -128,7 +128,7 @@ public class BotController : MonoBehaviour {
 			// The wait grows with the population. With max_objects 20, five spawned waits 0.25 s
 			// and twenty waits 1 s, so spawning slows as the cap nears and runs every frame when
 			// none are out.
-			respawn_cd = (float)objects_spawned.Count / (float)max_objects;
+			respawn_cd = (float)objects_spawned.Count / max_objects;
 			var wfs = new WaitForSeconds(respawn_cd);
 			yield return wfs;
 			for (int i = objects_spawned.Count - 1; i >= 0; i--)

@@ -37,7 +37,7 @@ public class MenuController : MonoBehaviour
         Forw.interactable = true;
         Prew.interactable = false;
         lvl_buttons = new List<LvlButton>();
-        GLG_Block = Instantiate(PrefabBlock) as GridLayoutGroup;
+        GLG_Block = Instantiate(PrefabBlock);
         GLG_Block.transform.SetParent(Levels);
         GLG_Block.transform.localScale = Vector3.one;
         GLG_Block.name = "Block_1";
@@ -54,7 +54,7 @@ public class MenuController : MonoBehaviour
         int countblock = 1;
         for (int i = 1; i <= CountLevels; i++)
         {
-            LvlButton Lbtn = Instantiate(PrefabBtn) as LvlButton;
+            LvlButton Lbtn = Instantiate(PrefabBtn);
             Lbtn.transform.SetParent(GLG_Block.transform);
             Lbtn.transform.localScale = Vector3.one;
             Lbtn.Set(i);
@@ -62,7 +62,7 @@ public class MenuController : MonoBehaviour
             if (i % CountInGroup == 0 && i != 0 && i != CountLevels)
             {
                 countblock++;
-                GLG_Block = Instantiate(PrefabBlock) as GridLayoutGroup;
+                GLG_Block = Instantiate(PrefabBlock);
                 GLG_Block.transform.SetParent(Levels);
                 GLG_Block.transform.localScale = Vector3.one;
                 GLG_Block.name = "Block_" + countblock;

@@ -16,7 +16,7 @@ public class MissionBox : MonoBehaviour
     {
         sliderComplete.gameObject.SetActive(true);
         progress.text = string.Format("{0}/{1}", now.ToString(), req.ToString());
-        sliderComplete.value = (float)now / (float)req;
+        sliderComplete.value = (float)now / req;
     }
 
     public void HideProgress()

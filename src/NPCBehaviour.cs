@@ -448,7 +448,7 @@ public class NPCBehaviour : Food
 			Sounder.Instance.Play(hit_snd);
 		}
 		// e.g. hp 30 of max_hp 40 shows 0.75.
-		indicator.value = (float)hp / (float)max_hp;
+		indicator.value = (float)hp / max_hp;
 		ToBattleState();
 	}
 

@@ -607,7 +607,7 @@ public class PlayerController : MonoBehaviour
 		if (type == StatType.armor || type == StatType.damage || type == StatType.regenHp)
 			return;
 
-		indicators[type].Value = (float)val / (float)stats.GetMaxValue (type);
+		indicators[type].Value = (float)val / stats.GetMaxValue (type);
 	}
 
 	private IEnumerator cr_RegenHPConsume(){

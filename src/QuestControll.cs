@@ -183,7 +183,7 @@ public class QuestGiverUi : MonoBehaviour
 	{
 		progress.text = string.Format("{0}/{1}", now.ToString(), req.ToString());
 
-		sliderComplete.value = (float)now / (float)req;
+		sliderComplete.value = (float)now / req;
 	}
 	public void HideProgress()
 	{
