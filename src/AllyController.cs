@@ -71,10 +71,8 @@ public class AllyController : MonoBehaviour
 		// An empty save means nothing was tamed, and null makes Init skip the restore loop.
 		if(saved == string.Empty)
 			return null;
-		var temp = saved.Split(separator);
 		// int.Parse throws if any entry between commas is not a whole number.
-		var result = temp.Select(int.Parse).ToArray();
-		return result;
+		return saved.Split(separator).Select(int.Parse).ToArray();
 	}
 	private void SaveTamedAlliedID()
 	{

@@ -238,7 +238,6 @@ public class BotController : MonoBehaviour {
 
 	private bool isMinDistanceWithPlayer(NPCBehaviour npc, string key)
 	{
-		var result = false;
 		var sorted_list = new List<float>();
 		var list = GetNPCWithNeededKey(key);
 		foreach (var item in list)
@@ -247,8 +246,7 @@ public class BotController : MonoBehaviour {
 		}
 		var min_dis = Mathf.Min(sorted_list.ToArray());
 
-		result = (min_dis == Vector3.Distance(npc.transform.position, player.position));
-		return result;
+		return min_dis == Vector3.Distance(npc.transform.position, player.position);
 	}
 
 	public void OnNPCEaten(Food sender)
@@ -366,8 +364,7 @@ public class BotController : MonoBehaviour {
 
     private Vector3 GetDefaultPosition()
     {
-        Vector3 circle_point = Vector3.zero;
-        return circle_point;
+        return Vector3.zero;
     }
 
     private SpawnedLayers GetRndObject()

@@ -82,7 +82,6 @@ public class FlyingNeutralController : MonoBehaviour
 	{
 		// isLeft true shrinks the radius toward RangeMin, false grows it toward RangeMax; reaching
 		// a bound flips it, so with radii 5 and 10 and FlySpeed 0.01 each leg takes 500 steps.
-		bool statusLeft = true;
 		// Moving value
 		if (isLeft == false)
 		{
@@ -95,7 +94,7 @@ public class FlyingNeutralController : MonoBehaviour
 				isLeft = true;
 			}
 		}
-		else if (isLeft == statusLeft)
+		else if (isLeft)
 		{
 			if (CurrentDistanceFromCenter > RangeMin.radius)
 			{

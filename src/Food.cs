@@ -19,7 +19,6 @@ public class Food : MonoBehaviour, IInterractable {
     public virtual void Drink()
     {
         int amount_water = 0;
-        int amount_food = 0;
 
         for (int i = 0; i < values.Length; i++)
         {

@@ -68,8 +68,6 @@ public class MainConroller : MonoBehaviour
 
         gold.text = StaticData.GoldCurrent.ToString();
         Debug.Log(StaticData.GoldCurrent);
-
-        int tutorCOmpleted = PlayerPrefs.GetInt("TutorialCompleted", 0);
     }
 
     void WinShowQuest(int Reward)

@@ -44,7 +44,6 @@ public class MenuController : MonoBehaviour
         GLG_Block.gameObject.SetActive(true);
         Blocks.Add(GLG_Block.gameObject);
 
-        Vector2 sizeDelta = this.Levels.sizeDelta;
         GridLayoutGroup GLG = Levels.GetComponent<GridLayoutGroup>();
         
         Spacing = GLG.spacing.x;

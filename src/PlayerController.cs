@@ -182,8 +182,7 @@ public class PlayerController : MonoBehaviour
 	{
 		if (StaticData.MissionLevel == 0 && StaticData.PlayerLevel > 0 && StaticData.PlayerLevel <= 21) 
 		{
-			Vector3 temp = Vector3.one * (0.5f + 0.25f * (StaticData.PlayerLevel / 7));
-			trans.localScale = temp;
+			trans.localScale = Vector3.one * (0.5f + 0.25f * (StaticData.PlayerLevel / 7));
 		}
 
 		UiLevelText.text = StaticData.PlayerLevel.ToString ();
@@ -271,8 +270,7 @@ public class PlayerController : MonoBehaviour
 			GrabEnemy.enabled = false;
 
 
-			Vector3 pos = GrapTarget.gameObject.transform.position;
-		GrabEnemy.gameObject.transform.position = new Vector3 (pos.x, pos.y, pos.z);
+		GrabEnemy.gameObject.transform.position = GrapTarget.gameObject.transform.position;
 		GrabEnemy.gameObject.transform.parent = GrapTarget.gameObject.transform;
 
 		grabing = true;

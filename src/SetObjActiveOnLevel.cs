@@ -101,8 +101,6 @@ public class SetObjActiveOnLevel : MonoBehaviour
     public void SetReach()
     {
         var MC = MainConroller.Instance;
-        MissionPoints MP = MC.task_controller.MP;
-
         MonoPull pull = MC.pull;
         pull.InitForEditor();
 

@@ -75,27 +75,19 @@ public class SpawnLocations : MonoBehaviour {
 
     public Vector3 GetRandomPosition(LayerMask layer)
     {
-        Vector3 value = Vector3.zero;
-
         int idx_bounds = UnityEngine.Random.Range(0, DictBounds[layer].Count);
         Bounds bounds = DictBounds[layer][idx_bounds];
 
-        value = GetRandomPositionInBounds(bounds);
-
-        return value;
+        return GetRandomPositionInBounds(bounds);
     }
 
     public Vector3 GetRandomPositionInBounds(Bounds bounds)
     {
-        Vector3 rndPosInBounds = Vector3.zero;
-
         float rndX = UnityEngine.Random.Range(bounds.min.x, bounds.max.x);
         float rndY = UnityEngine.Random.Range(bounds.min.y, bounds.max.y);
         float rndZ = UnityEngine.Random.Range(bounds.min.z, bounds.max.z);
 
-        rndPosInBounds = new Vector3(rndX, rndY, rndZ);
-
-        return rndPosInBounds;
+        return new Vector3(rndX, rndY, rndZ);
     }
 
     public bool ContainsLayer(int Layer)

@@ -273,10 +273,9 @@ public class TaskController : MonoBehaviour {
 
     bool TaskPointMathes {
 		get {
-            bool approx = true;
             return Mathf.Approximately(current_task.takePoint.position.x, transform.position.x)
                 && Mathf.Approximately(current_task.takePoint.position.y, transform.position.y)
-                && Mathf.Approximately(current_task.takePoint.position.z, transform.position.z) == approx;
+                && Mathf.Approximately(current_task.takePoint.position.z, transform.position.z);
 		}
 	}
 
