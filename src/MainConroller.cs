@@ -51,7 +51,7 @@ public class MainConroller : MonoBehaviour
         player.Init();
         ally_controller.Init();
         task_controller.Init();
-        if (StaticData.MissionLevel == 30) next.interactable = false;
+        if (StaticData.MissionLevel == StaticData.MaxLevel) next.interactable = false;
         task_controller.SetTask(StaticData.MissionLevel);
         task_controller.OnComplete += () => {
             if (StaticData.MissionLevel == StaticData.HigestLevel && StaticData.MissionLevel < StaticData.MaxLevel) StaticData.HigestLevel++;

@@ -20,7 +20,7 @@ public class MenuController : MonoBehaviour
     [SerializeField]
     private bool openAllLevels;
     [Header("CountLevels = StaticData.Maxlevel")]
-    public int CountLevels = 30;
+    public int CountLevels = StaticData.MaxLevel;
     public int CountInGroup = 10;
     float Spacing;
     float[] buttonXposs;
