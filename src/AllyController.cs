@@ -21,7 +21,7 @@ public class AllyController : MonoBehaviour
 		var pos_index = 0;
 		var ids = GetTamedAlliesID();
 		var player = MainConroller.Instance.player;
-		var tt = player.transform;
+		var player_transform = player.transform;
 		if (StaticData.MissionLevel == 11 ||  StaticData.MissionLevel == 20 || StaticData.MissionLevel == 22 || StaticData.MissionLevel == 25 || StaticData.MissionLevel == 30)
 		{
 			for (int i = 0; i < 3; i++)
@@ -49,14 +49,14 @@ public class AllyController : MonoBehaviour
 			{
 				// pos_index runs 1 to 5, giving sideways offsets -2 to +2 m, so five tamed allies
 				// stand in a row 2 m behind the player and 1 m up.
-				item.transform.position = tt.position + tt.forward * -2f + tt.right * ((++pos_index) - 3) * 1f + Vector3.up;
+				item.transform.position = player_transform.position + player_transform.forward * -2f + player_transform.right * ((++pos_index) - 3) * 1f + Vector3.up;
 			}
 		}
 		pos_index = 0;
 		foreach (var item in childs)
 		{
 			// Children go 50 m behind the player at sideways offsets 0, 10 and 20 m.
-			item.transform.position = tt.position + tt.forward * -50f + tt.right * ((++pos_index) - 1) * 10f;
+			item.transform.position = player_transform.position + player_transform.forward * -50f + player_transform.right * ((++pos_index) - 1) * 10f;
 		}
 	}
 

@@ -176,19 +176,19 @@ public class BotController : MonoBehaviour {
 		npc.y += npc.bounds.extents.y;
 		// Pools reuse objects, so handlers are subscribed only the first time an object is seen.
 		// Subscribing on every spawn would run each handler several times per event.
-		var tmp = all_inited_npc.Find(x => x.obj == obj);
-		if (tmp == null)
+		var node = all_inited_npc.Find(x => x.obj == obj);
+		if (node == null)
 		{
-			tmp = new NPCNode(obj, k);
-			all_inited_npc.Add(tmp);
+			node = new NPCNode(obj, k);
+			all_inited_npc.Add(node);
 			npc.OnDestroy += OnNPCDestroy;
 			npc.OnDeath += OnNPCDie;
 			npc.OnEat += OnNPCEaten;
-			tmp.inited = true;
+			node.inited = true;
 			if (OnInit != null)
 				OnInit(npc);
 		}
-		objects_spawned.Add(tmp);
+		objects_spawned.Add(node);
 
 		// Init runs on every spawn, fresh or reused, after the node is tracked again.
 		npc.Init();
@@ -335,8 +335,8 @@ public class BotController : MonoBehaviour {
             else
             {
                 int hit_layer_int = hit.collider.gameObject.layer;
-                var aux_bool = SL.ContainsLayer(hit_layer_int);
-                if (aux_bool)
+                var contains_layer = SL.ContainsLayer(hit_layer_int);
+                if (contains_layer)
                 {
                     // DictKeys is indexed by layer mask, so the layer number becomes its bit:
                     // layer 8 becomes 256.
@@ -348,7 +348,7 @@ public class BotController : MonoBehaviour {
                     return SL.GetRandomPositionInBounds(hit.collider.bounds);
                 }
 
-                breaker = ((hit.collider != null) && aux_bool);
+                breaker = ((hit.collider != null) && contains_layer);
 
                 circle_raycasted = false;
 				iter2--;

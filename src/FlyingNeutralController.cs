@@ -51,11 +51,11 @@ public class FlyingNeutralController : MonoBehaviour
 		RangeMax = transform.Find("RangeMax").GetComponent<SphereCollider>();
 		HeightLimits = transform.Find("HeightLimits").GetComponent<BoxCollider>();
 
-		float RangiDistansce = RangeMax.radius - RangeMin.radius;
+		float RangeDistance = RangeMax.radius - RangeMin.radius;
 
 		// Integer overload: the start angle is a whole number from 0 to 358.
 		CurrentAngle = Random.Range(0, 359);
-		CurrentDistanceFromCenter = RangeMin.radius + Random.Range(0f, RangiDistansce);
+		CurrentDistanceFromCenter = RangeMin.radius + Random.Range(0f, RangeDistance);
 
 		MoveAndRotateBird(CurrentAngle, CurrentDistanceFromCenter);
 

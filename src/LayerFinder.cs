@@ -22,14 +22,14 @@ public class LayerFinder : MonoBehaviour
 		int index = 0;
 		foreach (GameObject gameObject in GO_All)
 		{
-			Transform layerfinderForFWG = gameObject.transform;
+			Transform current = gameObject.transform;
 			string key = LayerMask.LayerToName(gameObject.layer);
-			while(layerfinderForFWG != null)
+			while(current != null)
 			{
 				// The path is built child first while climbing parents, so an object Leg under
 				// Body is logged as "Leg/Body/" with a trailing slash.
-				nameArray[index] += string.Format("{0}/", layerfinderForFWG.name);
-				layerfinderForFWG = layerfinderForFWG.parent;
+				nameArray[index] += string.Format("{0}/", current.name);
+				current = current.parent;
 			}
 			if (!ObjOnLayer.ContainsKey(key))
 			{

@@ -109,9 +109,9 @@ public class MainConroller : MonoBehaviour
         Sounder.Instance.Play("event");
         gold.text = StaticData.GoldCurrent.ToString();
 
-        InGamePopup popup2 = pull.Pop("Popup").GetComponent<InGamePopup>();
-        popup2.Show(player.transform.position, Color.yellow, "+" + sender.reward, 0f);
-        popup2.transform.Translate(0, 4, 8, player.transform);
+        InGamePopup rewardPopup = pull.Pop("Popup").GetComponent<InGamePopup>();
+        rewardPopup.Show(player.transform.position, Color.yellow, "+" + sender.reward, 0f);
+        rewardPopup.transform.Translate(0, 4, 8, player.transform);
     }
 
     [ContextMenu("Set Player Level")]
